@@ -1,0 +1,10 @@
+namespace ChromaCode.Models
+{
+    internal enum RuleType
+    {
+        WordHighlighter,
+        CharacterHighlighter,
+        GroupHighlighter,
+        RegExpHighlighter
+    }
+}
