@@ -42,6 +42,7 @@ namespace ChromaCode.Services
 
             // A block left open by the previous paragraph continues from position 0 here.
             GroupRule ruleOpened = GetPreviousParagraphOpenRule(paragraphToHighlight);
+            bool ruleContinued = ruleOpened != null;
 
             while(true) // eExit loop on successfull return
             {
@@ -84,7 +85,7 @@ namespace ChromaCode.Services
                 {
                     bool ruleClosed;
                     //Find close from startpos
-                    startPos = CloseRule(ruleOpened, paragraphRange, startPos, out ruleClosed);
+                    startPos = CloseRule(ruleOpened, paragraphRange, startPos, ruleContinued, out ruleClosed);
                     if (!ruleClosed)
                     {
                         // Have reached end of paragraph without close. So mark para as open
@@ -97,6 +98,7 @@ namespace ChromaCode.Services
                             paragraphRange = new TextRange(paragraphToHighlight.ContentStart, paragraphToHighlight.ContentEnd);
                             paragraphRange.ClearAllProperties();
                             startPos = 0;
+                            ruleContinued = true;
                             previousParagraphRuleOpen = paragraphToHighlight.Tag != null;
 
                         }
@@ -109,6 +111,7 @@ namespace ChromaCode.Services
                     {
                         paragraphToHighlight.Tag = null;
                         ruleOpened = null;
+                        ruleContinued = false;
                     }
                 }
             }
@@ -116,9 +119,10 @@ namespace ChromaCode.Services
 
         /// <summary>
         /// Records a highlight from startPos to just past EndString, or to the paragraph end when
-        /// none is found, and returns the index after the close or -1.
+        /// none is found, and returns the index after the close or -1. A block continued from the
+        /// previous paragraph may close at startPos itself.
         /// </summary>
-        private int CloseRule(GroupRule ruleToClose, TextRange range, int startPos, out bool ruleClosed)
+        private int CloseRule(GroupRule ruleToClose, TextRange range, int startPos, bool ruleContinued, out bool ruleClosed)
         {
             int closePos = -1;
             ruleClosed = false;
@@ -133,9 +137,10 @@ namespace ChromaCode.Services
                     }
                     else
                     {
-                        // The search starts one past startPos so a delimiter that both opens and
-                        // closes, such as a quote, does not close on its own opening char.
-                        closePos = textToSearch.IndexOf(ruleToClose.EndString, startPos + 1);
+                        // Where the block opened here, the search starts one past startPos so a
+                        // delimiter that both opens and closes, such as a quote, does not close on
+                        // its own opening char.
+                        closePos = textToSearch.IndexOf(ruleToClose.EndString, ruleContinued ? startPos : startPos + 1);
                     }
                     if (closePos >= 0)
                     {
@@ -161,12 +166,12 @@ namespace ChromaCode.Services
             GroupRule foundRule = null;
             string textToHighlight = range.Text;
             int openStartPos = startPos;
-            int maxStart = textToHighlight.Length - 1;
+            int maxStart = textToHighlight.Length;
 
             foreach (GroupRule groupRule in Rules)
             {
                 openStartPos = textToHighlight.IndexOf(groupRule.StartString,startPos);
-                if (openStartPos >=0 && openStartPos <= maxStart)
+                if (openStartPos >=0 && openStartPos < maxStart)
                 {
                     foundRule = groupRule;
                     maxStart = openStartPos;

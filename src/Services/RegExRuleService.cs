@@ -73,9 +73,8 @@ namespace ChromaCode.Services
                     TextPointer end = range.Start.GetInsertationPointAtOffset(startPos + maxIndex + foundLength);
                     HighlightElement highlight = new HighlightElement(start, end, foundRule1);
                     HighlightElements.Add(highlight);
-                    // A zero-length match never advances startPos, so this loop would not end on
-                    // such a pattern.
-                    startPos = startPos + maxIndex + foundLength;
+                    // A zero-length match still moves on one character, so the loop ends.
+                    startPos = startPos + maxIndex + Math.Max(foundLength, 1);
                     foundRule = true;
                 }
             }
