@@ -29,7 +29,7 @@ namespace ChromaCode.Tests
         }
 
         [Fact]
-        public void WordListDropsLineBreaksAndSplitsOnSpaces()
+        public void WordListSplitsOnSpacesAndLineBreaks()
         {
             var rule = XElement.Parse("<rule><words>if  else\n      for\r\n      while</words></rule>");
 

@@ -114,11 +114,10 @@ namespace ChromaCode.Extensions {
                 var descendant = element.Descendants().Where(x => x.Name == childElementName).FirstOrDefault();
                 if (descendant != null) {
                     string text = descendant.Value;
-                    // Line breaks are removed rather than turned into spaces, so a word split
-                    // across lines is joined into one.
-                    text = text.Replace("\r\n", string.Empty);
-                    text = text.Replace("\n", string.Empty);
-                    text = text.Replace("\r", string.Empty);
+                    // Line breaks separate values as spaces do.
+                    text = text.Replace("\r\n", " ");
+                    text = text.Replace("\n", " ");
+                    text = text.Replace("\r", " ");
                     var strArr = text.Split(" ".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
                     valueList.AddRange(strArr);
                 }
@@ -132,9 +131,9 @@ namespace ChromaCode.Extensions {
                 var descendant = element.Descendants().Where(x => x.Name == childElementName).FirstOrDefault();
                 if (descendant != null) {
                     string text = descendant.Value;
-                    text = text.Replace("\r\n", string.Empty);
-                    text = text.Replace("\n", string.Empty);
-                    text = text.Replace("\r", string.Empty);
+                    text = text.Replace("\r\n", " ");
+                    text = text.Replace("\n", " ");
+                    text = text.Replace("\r", " ");
                     var strArr = text.Split(" ".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
                     char charValue;
                     foreach (var str in strArr) {

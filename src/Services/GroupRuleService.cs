@@ -95,6 +95,10 @@ namespace ChromaCode.Services
                         paragraphToHighlight = GetNextParagraph(paragraphToHighlight);
                         if (paragraphToHighlight != null)
                         {
+                            if (!HighlightWholeDoc)
+                            {
+                                RefreshParagraphHighlighting(paragraphToHighlight);
+                            }
                             paragraphRange = new TextRange(paragraphToHighlight.ContentStart, paragraphToHighlight.ContentEnd);
                             paragraphRange.ClearAllProperties();
                             startPos = 0;
@@ -219,7 +223,8 @@ namespace ChromaCode.Services
         }
 
         /// <summary>
-        /// Re-applies char, word and pattern rules to a paragraph that is no longer inside a block.
+        /// Re-applies char, word and pattern rules to a following paragraph whose block state this
+        /// pass changes; a whole document pass handles each paragraph itself.
         /// </summary>
         private void RefreshParagraphHighlighting(Paragraph paragraphToHighlight)
         {

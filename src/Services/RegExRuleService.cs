@@ -52,16 +52,16 @@ namespace ChromaCode.Services
 
                 foreach (RegExpRule rule in Rules)
                 {
-                    // Matching a substring means anchors like ^ refer to the current startPos, not
-                    // the paragraph start.
-                    match = Regex.Match(textToSearch, rule.RegExpString);
+                    // Matching the whole text from startPos keeps anchors like ^ and lookbehinds
+                    // relative to the paragraph start.
+                    match = new Regex(rule.RegExpString).Match(range.Text, startPos);
                     if (match.Success)
                     {
                         // The strict comparison keeps the earlier rule when two rules match at the
                         // same index.
-                        if (match.Index < maxIndex)
+                        if (match.Index - startPos < maxIndex)
                         {
-                            maxIndex = match.Index;
+                            maxIndex = match.Index - startPos;
                             foundRule1 = rule;
                             foundLength = match.Length;
                         }
