@@ -136,8 +136,7 @@ namespace ChromaCode
             }
             m_StartParagraph = CaretPosition.Paragraph;
 
-            // Both operands test Key.Return, so only Return is checked here.
-            if (((e.Key == Key.Return) || (e.Key == Key.Return)) && m_ParagraphDirty)
+            if ((e.Key == Key.Return) && m_ParagraphDirty)
             {
                 DoHighlight(CaretPosition.Paragraph, false);
             }
@@ -203,8 +202,8 @@ namespace ChromaCode
         {
             switch (key)
             {
-                case Key.Prior:
-                case Key.Next:
+                case Key.PageUp:
+                case Key.PageDown:
                 case Key.End:
                 case Key.Home:
                 case Key.Left:
