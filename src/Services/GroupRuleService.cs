@@ -15,11 +15,11 @@ namespace ChromaCode.Services
     {
         private List<Rule> m_AllRules;
 
-        public GroupRuleService(List<Rule> rules, Paragraph startParagrph, bool highlightWholeDoc)
+        public GroupRuleService(List<Rule> rules, Paragraph startParagraph, bool highlightWholeDoc)
         {
             if (rules != null)
             {
-                StartParagraph = startParagrph;
+                StartParagraph = startParagraph;
                 HighlightWholeDoc = highlightWholeDoc;
                 m_AllRules = rules;
                 Rules = rules.Where(x => x.TypeOfRule == RuleType.GroupHighlighter).Select(y => (GroupRule)y).ToList();
@@ -44,9 +44,8 @@ namespace ChromaCode.Services
             GroupRule ruleOpened = GetPreviousParagraphOpenRule(paragraphToHighlight);
             bool ruleContinued = ruleOpened != null;
 
-            while(true) // eExit loop on successfull return
+            while(true) // Exits by returning
             {
-                // No open rule at the start of the 
                 if (ruleOpened == null)
                 {
                     paragraphToHighlight.Tag = null;
@@ -213,11 +212,11 @@ namespace ChromaCode.Services
         }
         private Paragraph GetPreviousParagraph(Paragraph currentParagraph)
         {
-            TextPointer next = currentParagraph.ContentStart.GetNextInsertionPosition(LogicalDirection.Backward);
+            TextPointer previous = currentParagraph.ContentStart.GetNextInsertionPosition(LogicalDirection.Backward);
             Paragraph paragraph = null;
-            if (next != null)
+            if (previous != null)
             {
-                paragraph = next.Paragraph;
+                paragraph = previous.Paragraph;
             }
             return paragraph;
         }
@@ -230,15 +229,12 @@ namespace ChromaCode.Services
         {
             CharRuleService charRuleService = new CharRuleService(m_AllRules, paragraphToHighlight);
             HighlightElements.AddRange(charRuleService.HighlightElements);
-            charRuleService = null;
 
             WordRuleService wordRuleService = new WordRuleService(m_AllRules, paragraphToHighlight);
             HighlightElements.AddRange(wordRuleService.HighlightElements);
-            wordRuleService = null;
 
             RegExRuleService regExService = new RegExRuleService(m_AllRules, paragraphToHighlight);
             HighlightElements.AddRange(regExService.HighlightElements);
-            regExService = null;
 
 
         }

@@ -45,7 +45,7 @@ namespace ChromaCode.Services
             {
                 string textToSearch = range.Text.Substring(startPos);
 
-                RegExpRule foundRule1 = null;
+                RegExpRule earliestRule = null;
                 int maxIndex = textToSearch.Length;
                 int foundLength = 0;
                 Match match;
@@ -62,16 +62,16 @@ namespace ChromaCode.Services
                         if (match.Index - startPos < maxIndex)
                         {
                             maxIndex = match.Index - startPos;
-                            foundRule1 = rule;
+                            earliestRule = rule;
                             foundLength = match.Length;
                         }
                     }
                 }
-                if (foundRule1 != null)
+                if (earliestRule != null)
                 {
                     TextPointer start = range.Start.GetInsertationPointAtOffset(startPos + maxIndex);
                     TextPointer end = range.Start.GetInsertationPointAtOffset(startPos + maxIndex + foundLength);
-                    HighlightElement highlight = new HighlightElement(start, end, foundRule1);
+                    HighlightElement highlight = new HighlightElement(start, end, earliestRule);
                     HighlightElements.Add(highlight);
                     // A zero-length match still moves on one character, so the loop ends.
                     startPos = startPos + maxIndex + Math.Max(foundLength, 1);

@@ -8,11 +8,11 @@ namespace ChromaCode.Services
     /// Shared state for the rule services: each subclass filters the rule list to its own type and
     /// collects highlight elements for the caller to apply.
     /// </summary>
-    internal class RuleBaseService < _RuleType >
-        where _RuleType : new()
+    internal class RuleBaseService<TRule>
+        where TRule : new()
     {
         private List<HighlightElement> _HighlightElements;
-        private List<_RuleType> _Rules;
+        private List<TRule> _Rules;
         private Paragraph _StartParagraph;
         private bool _HighlightWholeDoc;
 
@@ -25,7 +25,7 @@ namespace ChromaCode.Services
 
         public List<HighlightElement> HighlightElements { get => _HighlightElements; set => _HighlightElements = value; }
 
-        protected List<_RuleType> Rules { get => _Rules; set => _Rules = value; }
+        protected List<TRule> Rules { get => _Rules; set => _Rules = value; }
 
         protected Paragraph StartParagraph { get => _StartParagraph; set => _StartParagraph = value; }
 
