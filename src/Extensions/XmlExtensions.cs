@@ -153,9 +153,9 @@ namespace ChromaCode.Extensions {
 
             if (element != null) {
                 // Only direct children are searched, unlike the list readers above.
-                var xAtr = element.Elements().Where(x => x.Name == valueName).FirstOrDefault();
-                if (xAtr != null) {
-                    retValue = xAtr.Value;
+                var childElement = element.Elements().Where(x => x.Name == valueName).FirstOrDefault();
+                if (childElement != null) {
+                    retValue = childElement.Value;
                 }
             }
             return retValue;
